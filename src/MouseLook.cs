@@ -1,0 +1,54 @@
+using UnityEngine;
+
+[ AddComponentMenu( "Camera-Control/Mouse Look" ) ]
+public class MouseLook : MonoBehaviour {
+    public enum RotationAxes {
+        MouseXAndY = 0,
+        MouseX = 1,
+        MouseY = 2
+    }
+    public RotationAxes axes = RotationAxes.MouseXAndY;
+    public float sensitivityX = 15f;
+    public float sensitivityY = 15f;
+
+    /// <summary>
+    /// minimumX and maximumX are never applied to yaw.
+    /// </summary>
+    public float minimumX = -360f;
+    public float maximumX = 360f;
+
+    public float minimumY = -60f;
+    public float maximumY = 60f;
+
+    /// <summary>
+    /// Pitch is tracked separately because localEulerAngles wraps to 0..360 and could not be
+    /// clamped directly.
+    /// </summary>
+    float rotationY = 0f;
+
+    private void Start() {}
+
+    private void Update() {
+        if ( axes == RotationAxes.MouseXAndY ) {
+            float temp = transform.localEulerAngles.y + Input.GetAxis( "Mouse X" ) * sensitivityX;
+
+            rotationY += Input.GetAxis( "Mouse Y" ) * sensitivityY;
+            rotationY = Mathf.Clamp( rotationY, minimumY, maximumY );
+
+            // Negated because moving the mouse up should tilt the view up, which is a negative
+            // rotation around x.
+            transform.localEulerAngles = new Vector3( -rotationY, temp, 0 );
+        } else if ( axes == RotationAxes.MouseX ) {
+            transform.Rotate( 0, Input.GetAxis( "Mouse X" ) * sensitivityX, 0 );
+        } else {
+            rotationY += Input.GetAxis( "Mouse Y" ) * sensitivityY;
+            rotationY = Mathf.Clamp( rotationY, minimumY, maximumY );
+
+            transform.localEulerAngles = new Vector3(
+                -rotationY,
+                transform.localEulerAngles.y,
+                0
+            );
+        }
+    }
+}

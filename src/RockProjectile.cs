@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds a knockback impulse on layer 12 hits after the base damage.
+/// </summary>
+public class RockProjectile : ProjectileDamage
+{
+    public float knockbackForce;
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+
+    protected override void OnTriggerEnter(Collider other) 
+    {
+        // Destroy is deferred to frame end, so the knockback below still runs.
+        base.OnTriggerEnter(other);
+        
+        if(other.gameObject.layer == 12)
+        {
+            // Assumes a layer 12 collider has an attached Rigidbody; attachedRigidbody is null
+            // otherwise.
+            Vector3 _awayFromExplosion = other.attachedRigidbody.transform.position - this.transform.position;
+            // Negating the away vector pushes the target toward the rock's position, plus an
+            // upward kick scaled by knockbackForce.
+            other.attachedRigidbody.AddForce(-_awayFromExplosion + this.transform.up * knockbackForce, ForceMode.Impulse);
+        }
+    }
+}
