@@ -89,9 +89,8 @@ public class Hoover : MonoBehaviour {
 
         if ( Physics.SphereCast( detectRay, 0.1f, out hitInfo, length ) ) {
             if ( hitInfo.collider.CompareTag( "Pullable" ) ) {
-                // Objects are compared by name, so two Pullables sharing a name count as the same
-                // target and the old outline is not cleared.
-                if ( currentPullable != null && currentPullable.name != hitInfo.collider.name ) {
+                // Objects are compared themselves, since every spawned rock shares its prefab's name.
+                if ( currentPullable != null && currentPullable != hitInfo.collider.gameObject ) {
                     // Renderer.material returns a per-object instance, so changing the outline
                     // affects only this object.
                     Material renderer = currentPullable.GetComponent< Renderer >().material;

@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine {
     public class Object {
-        public string name;
+        public virtual string name { get; set; }
         internal bool destroyed;
 
         // Unity's null: a destroyed object compares equal to null and is false.
@@ -19,6 +19,9 @@ namespace UnityEngine {
         public static bool operator !=( Object a, Object b ) => !( a == b );
         public override bool Equals( object o ) => ReferenceEquals( this, o );
         public override int GetHashCode() => base.GetHashCode();
+
+        public static T FindObjectOfType<T>() where T : Object =>
+            Engine.Scene().SelectMany( g => g.components ).OfType<T>().FirstOrDefault();
 
         public static void Destroy( Object o, float t = 0 ) => Engine.doomed.Add( ( o, Time.time + t ) );
 
@@ -126,6 +129,7 @@ namespace UnityEngine {
 
     public class Component : Object {
         public GameObject gameObject { get; internal set; }
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public bool CompareTag( string tag ) => gameObject.tag == tag;
