@@ -83,7 +83,6 @@ public class FlyWave3 : IState
                 Time.deltaTime * ownerGOSpeed);
         }
 
-        // This state only roams and changes height; FireBullets is never called from Execute.
         if (navMeshAgent.remainingDistance < 0.1f)
         {
             Vector3 newPosition = RandomNavSphere(ownerGameObject.transform.position, wanderRadius, -1);
@@ -91,6 +90,8 @@ public class FlyWave3 : IState
             navMeshAgent.SetDestination(newPosition);
             randomNum = UnityEngine.Random.Range(baseOffsetLowest, baseOffsetHighest);   
         }
+
+        FireBullets();
     }
 
     
