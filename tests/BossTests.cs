@@ -7,12 +7,12 @@ using Xunit;
 public class BossTests {
     static readonly HashSet<GameObject> seen = new HashSet<GameObject>();
 
-    // Runs frames until done() or the limit; gives the time of each new boss bullet.
-    static List<float> Watch( int frames, Func<bool> done = null ) {
-        var times = new List<float>();
+    // Runs frames until done() or the limit; gives the frame of each new boss bullet (a frame is 0.02 s).
+    static List<int> Watch( int frames, Func<bool> done = null ) {
+        var times = new List<int>();
         for ( int i = 0; i < frames && !( done?.Invoke() ?? false ); i++ ) {
             Play.Run( "1" );
-            foreach ( var b in GameObject.FindGameObjectsWithTag( "Bullet" ) ) if ( seen.Add( b ) ) times.Add( Time.time );
+            foreach ( var b in GameObject.FindGameObjectsWithTag( "Bullet" ) ) if ( seen.Add( b ) ) times.Add( Time.frameCount );
         }
         return times;
     }
@@ -116,13 +116,12 @@ public class BossTests {
     [Fact]
     public void FlyWave1WandersForReloadTimerThenFiresARound() {
         Play.Open();
-        var ai = Play.Boss.GetComponent<AI>();
-        float start = Time.time;
+        int start = Time.frameCount;
         var shots = Watch( 400 );
         Assert.True( shots.Count >= 4 );
-        Assert.True( shots[ 0 ] - start >= ai.reloadTimer );
-        for ( int i = 1; i < 3; i++ ) Assert.InRange( shots[ i ] - shots[ i - 1 ], ai.fireRate, ai.fireRate + 0.05f );
-        Assert.True( shots[ 3 ] - shots[ 2 ] >= ai.reloadTimer ); // then it wanders again
+        Assert.InRange( shots[ 0 ] - start, 99, 101 ); // reloadTimer, 2 s
+        for ( int i = 1; i < 3; i++ ) Assert.InRange( shots[ i ] - shots[ i - 1 ], 25, 26 ); // fireRate, 0.5 s
+        Assert.True( shots[ 3 ] - shots[ 2 ] >= 100 ); // then it wanders again
     }
 
     [Fact]
@@ -131,10 +130,10 @@ public class BossTests {
         var agent = Play.Boss.GetComponent<NavMeshAgent>();
         Play.Boss.GetComponent<Health_Controller>().currentHealth = 6;
         Watch( 1000, () => Phase == "FlyWaveInbetween" && !agent.enabled );
-        float arrived = Time.time;
+        int arrived = Time.frameCount;
         var shots = Watch( 2000, () => Phase == "FlyWave2" );
-        Assert.True( shots[ 0 ] - arrived >= 4 );
-        Assert.InRange( shots[ 1 ] - shots[ 0 ], 0.3f, 0.35f );
+        Assert.InRange( shots[ 0 ] - arrived, 199, 200 ); // 4 s, counting the frame of arrival
+        Assert.InRange( shots[ 1 ] - shots[ 0 ], 15, 16 ); // every 0.3 s
         Assert.Equal( 50, shots.Count );
     }
 }

@@ -21,8 +21,10 @@ public class GatherTests {
         Assert.True( Play.Outlined( second ) );
         Assert.False( Play.Outlined( first ) ); // moving to another rock clears the old outline
 
+        Transform hooverPos = Play.Player.GetComponent<Hoover>().HooverPos;
+        float away = ( second.transform.position - hooverPos.position ).magnitude;
         Play.Run( "5 Mouse0" );
-        Assert.True( Vector3.Distance( second.transform.position, first.transform.position ) > 0.5f );
+        Assert.True( ( second.transform.position - hooverPos.position ).magnitude < away - 0.5f );
         Play.Run( "60 Mouse0" );
         Assert.True( second == null );
         Assert.True( first != null );

@@ -243,9 +243,9 @@ namespace UnityEngine {
             foreach ( var b in Live() ) if ( b.started && b.isActiveAndEnabled ) Send( b, "Update" );
             foreach ( var c in routines.ToList() ) {
                 if ( !c.owner || !c.owner.gameObject.activeInHierarchy ) routines.Remove( c );
-                else if ( c.frame < Time.frameCount && Time.time >= c.at - 1e-4f && !Advance( c ) ) routines.Remove( c );
+                else if ( c.frame < Time.frameCount && Time.time >= c.at - 0.01f && !Advance( c ) ) routines.Remove( c );
             }
-            foreach ( var d in doomed.Where( d => d.at <= Time.time + 1e-4f ).ToList() ) {
+            foreach ( var d in doomed.Where( d => d.at <= Time.time + 0.01f ).ToList() ) {
                 doomed.Remove( d );
                 Kill( d.o );
             }

@@ -102,7 +102,7 @@ namespace UnityEngine {
         Material own;
         public Material sharedMaterial;
         /// <summary>The renderer's own copy of its shared material.</summary>
-        public Material material { get => own ??= new Material( sharedMaterial ); set => own = value; }
+        public Material material => own ??= new Material( sharedMaterial );
     }
 
     public class MeshRenderer : Renderer { }
