@@ -13,7 +13,6 @@ using UnityEngine.SceneManagement;
 public static class Program {
     public static void Main() {
         Arena.Open();
-        Console.WriteLine( Status() );
         string line;
         while ( !Engine.quitting && ( line = Console.ReadLine() ) != null ) Console.WriteLine( Run( line ) );
     }

@@ -233,7 +233,7 @@ namespace UnityEngine {
             Time.frameCount++;
             List<MonoBehaviour> Live() => Scene().SelectMany( g => g.components.OfType<MonoBehaviour>() ).ToList();
             foreach ( var b in Live() ) {
-                if ( !b.started && b.isActiveAndEnabled && !b.destroyed ) {
+                if ( !b.started && b.isActiveAndEnabled ) {
                     b.started = true;
                     Send( b, "Start" );
                 }
@@ -241,6 +241,7 @@ namespace UnityEngine {
             foreach ( var b in Live() ) if ( b.started && b.isActiveAndEnabled ) Send( b, "FixedUpdate" );
             Physics.Step();
             foreach ( var b in Live() ) if ( b.started && b.isActiveAndEnabled ) Send( b, "Update" );
+            // Times are compared to within half a frame, so float rounding never moves a wait by a frame.
             foreach ( var c in routines.ToList() ) {
                 if ( !c.owner || !c.owner.gameObject.activeInHierarchy ) routines.Remove( c );
                 else if ( c.frame < Time.frameCount && Time.time >= c.at - 0.01f && !Advance( c ) ) routines.Remove( c );
