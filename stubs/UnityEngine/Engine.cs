@@ -57,7 +57,7 @@ namespace UnityEngine {
             for ( var t = copy.GetType(); t != typeof( Object ); t = t.BaseType ) {
                 foreach ( var f in t.GetFields( BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly ) ) {
                     object v = f.GetValue( copy );
-                    if ( v is IList list && ( v is Array || f.FieldType.IsGenericType ) ) {
+                    if ( v is IList && ( v is Array || f.FieldType.IsGenericType ) ) {
                         var fresh = v is Array a ? (IList)a.Clone() : (IList)Activator.CreateInstance( f.FieldType, v );
                         for ( int i = 0; i < fresh.Count; i++ ) fresh[ i ] = Map( fresh[ i ] );
                         f.SetValue( copy, fresh );
