@@ -94,7 +94,7 @@ public class FlyWave1 : IState
             Quaternion.LookRotation(player.transform.position - ownerGameObject.transform.position),
             Time.deltaTime * 0.9f);
         
-        miniGun.transform.LookAt(player.transform.position, Vector3.forward);
+        miniGun.transform.LookAt(player.transform.position, Vector3.up);
 
         // fireRate is the delay in seconds between shots, so a larger value fires more slowly.
         if (Time.time > nextFire)

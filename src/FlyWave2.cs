@@ -94,7 +94,7 @@ public class FlyWave2 : IState
             Quaternion.LookRotation(player.transform.position - ownerGameObject.transform.position),
             Time.deltaTime * 0.9f);
         
-        miniGun.transform.LookAt(player.transform.position, Vector3.forward);
+        miniGun.transform.LookAt(player.transform.position, Vector3.up);
 
         if (Time.time > nextFire)
         {

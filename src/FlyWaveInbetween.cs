@@ -68,7 +68,7 @@ public class FlyWaveInbetween : IState
         
         // The agent is turned off on arrival so it stops holding the boss on the NavMesh while it
         // spins; from then on the second check returns false.
-        if (navMeshAgent.isActiveAndEnabled && navMeshAgent.remainingDistance < 0.001f)
+        if (navMeshAgent.isActiveAndEnabled && !navMeshAgent.pathPending && navMeshAgent.remainingDistance < 0.001f)
         {
             navMeshAgent.isStopped = true;
             navMeshAgent.enabled = false;

@@ -60,6 +60,8 @@ public class Grenade : MonoBehaviour
         while (timeRemaining >= 0)
         {
             timeRemaining -= Time.deltaTime;
+            // An item hoovered up meanwhile is gone, and is neither pulled nor counted.
+            pullableItems.RemoveAll(item => item == null);
             foreach(GameObject Items in pullableItems)
             {
                 // Each item needs a Rigidbody; gravity is turned off so falling does not fight the
@@ -72,6 +74,7 @@ public class Grenade : MonoBehaviour
         }
         Debug.Log("Grenade attack");
         yield return new WaitForSeconds(grenadeEndtime);
+        pullableItems.RemoveAll(item => item == null);
         // One ammo update for each pulled item; with none pulled, no ammo is given.
         foreach(GameObject Ammo in pullableItems)
         {

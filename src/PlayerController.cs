@@ -139,14 +139,14 @@ public class PlayerController : MonoBehaviour {
             if ( !crouchKey ) {
                 if ( mCamera.transform.localPosition
                     != new Vector3(
-                     mCamera.transform.localPosition.z,
+                     mCamera.transform.localPosition.x,
                      1.47f,
                      mCamera.transform.localPosition.z
                     ) ) {
                     mCamera.transform.localPosition = Vector3.MoveTowards(
                         mCamera.transform.localPosition,
                         new Vector3(
-                            mCamera.transform.localPosition.z,
+                            mCamera.transform.localPosition.x,
                             1.47f,
                             mCamera.transform.localPosition.z ),
                         Time.deltaTime * 3 );
@@ -164,14 +164,15 @@ public class PlayerController : MonoBehaviour {
 
     /// <summary>
     /// Stamina: timer grows by deltaTime while sprinting; sprint speed applies only while timer is
-    /// at most sprintDuration.
+    /// below sprintDuration, and walking speed once it runs out.
     /// </summary>
     public void Sprinting( bool isSprinting ) {
         isSprint = isSprinting;
-        if ( isSprinting && timer <= sprintDuration ) {
+        if ( isSprinting && timer < sprintDuration ) {
             timer += Time.deltaTime;
             speed = sprintSpeed;
         } else {
+            speed = walkSpeed;
             if ( timer > sprintDuration ) {
                 timer = sprintDuration;
             }
@@ -235,7 +236,7 @@ public class PlayerController : MonoBehaviour {
             GetComponent< CapsuleCollider >().height = 1;
             mCamera.transform.localPosition = Vector3.MoveTowards(
                 mCamera.transform.localPosition,
-                new Vector3( mCamera.transform.localPosition.z,
+                new Vector3( mCamera.transform.localPosition.x,
                     0.7f,
                     mCamera.transform.localPosition.z ),
                 Time.deltaTime * 3 );

@@ -101,6 +101,22 @@ public class GatherRuleTests {
     }
 
     [Fact]
+    public void ARockHooveredWhileAGrenadePullsItCountsOnce() {
+        Play.Open();
+        Play.Run( "60" );
+        int rocks = GameObject.FindGameObjectsWithTag( "Pullable" ).Length;
+        Play.Run( "1 G" );
+        Play.Run( "1" );
+        var grenade = Object.FindObjectOfType<Grenade>();
+        Play.Run( "40 W" );
+        Play.Run( "40" ); // the rocks gather at the grenade
+        Play.Aim( grenade.pullableItems[ 0 ].transform.position );
+        Play.Run( "100 Mouse0" );
+        Assert.True( grenade == null );
+        Assert.Equal( rocks, Play.Ammo.ammoPool.Count );
+    }
+
+    [Fact]
     public void AFiredRockKnocksAFreeEnemyLayerBodyAway() {
         Play.Open();
         var target = new GameObject( "Target" ) { layer = 12 };
@@ -112,6 +128,7 @@ public class GatherRuleTests {
         Play.Run( "1 Mouse1" );
         Play.Run( "5" );
         Assert.True( Object.FindObjectOfType<RockProjectile>() == null );
-        Assert.True( body.velocity.z > 0 ); // away from the rock, which came from -z
+        Assert.True( body.velocity.z > 1.25f ); // away from the rock, which came from -z, and scaled
+        // by knockbackForce beyond the bare away vector (at most 1.25 while the boxes overlap)
     }
 }

@@ -19,6 +19,8 @@ public class PlayerTests {
         Assert.Equal( controller.sprintSpeed, controller.speed );
         Play.Run( "1" );
         Assert.Equal( controller.walkSpeed, controller.speed );
+        Play.Run( "160 LeftShift" ); // past sprintDuration, 3 s: the stamina runs out
+        Assert.Equal( controller.walkSpeed, controller.speed );
 
         var capsule = player.GetComponent<CapsuleCollider>();
         Transform camera = Camera.main.transform;
