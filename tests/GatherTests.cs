@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 public class GatherTests {
-    static GameObject[] Rocks() {
+    internal static GameObject[] Rocks() {
         Play.Run( "60" ); // the batch lands
         return GameObject.FindGameObjectsWithTag( "Pullable" );
     }
@@ -103,8 +103,7 @@ public class GatherRuleTests {
     [Fact]
     public void ARockHooveredWhileAGrenadePullsItCountsOnce() {
         Play.Open();
-        Play.Run( "60" );
-        int rocks = GameObject.FindGameObjectsWithTag( "Pullable" ).Length;
+        int rocks = GatherTests.Rocks().Length;
         Play.Run( "1 G" );
         Play.Run( "1" );
         var grenade = Object.FindObjectOfType<Grenade>();
