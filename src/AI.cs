@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -91,10 +90,10 @@ public class AI : MonoBehaviour
             reloadTimer,
             wanderRadius,
             navMeshAgent,
-            new Action(FlyingAnim),
-            new Action(FlyShootAnim),
-            new Action(FireBullet),
-            new Action(FlyWaveInbetween)));
+            FlyingAnim,
+            FlyShootAnim,
+            FireBullet,
+            FlyWaveInbetween));
     }
 
     private void FlyWave2()
@@ -111,10 +110,10 @@ public class AI : MonoBehaviour
             baseOffsetHighest,
             baseOffsetLowest,
             navMeshAgent,
-            new Action(FlyingAnim),
-            new Action(FlyShootAnim),
-            new Action(FireBullet),
-            new Action(FlyWaveInbetween)));
+            FlyingAnim,
+            FlyShootAnim,
+            FireBullet,
+            FlyWaveInbetween));
     }
 
     private void FlyWave3()
@@ -132,10 +131,10 @@ public class AI : MonoBehaviour
             baseOffsetLowest,
             wanderRadius,
             navMeshAgent,
-            new Action(FlyingAnim),
-            new Action(FlyShootAnim),
-            new Action(FireBullet),
-            new Action(FlyWaveInbetween)));
+            FlyingAnim,
+            FlyShootAnim,
+            FireBullet,
+            FlyWaveInbetween));
     }
 
     /// <summary>
@@ -154,10 +153,10 @@ public class AI : MonoBehaviour
             reloadTimer, 
             ownerGOSpeed,
             navMeshAgent,
-            new Action(FlyingAnim),
-            new Action(FlyShootAnim),
-            new Action(FireBullet),
-            new Action(InbetweenEffects)));
+            FlyingAnim,
+            FlyShootAnim,
+            FireBullet,
+            InbetweenEffects));
 
         // The guard keeps a second typing coroutine from appending letters to the same text at the
         // same time.
