@@ -47,7 +47,7 @@ public class FireBullet : MonoBehaviour {
         // must still be non-empty here.
         GameObject spawnedObj = Instantiate(
                 ammoManager.ammoPool[ ammoManager.ammoPool.Count - 1 ],
-                new Vector3( SpawnPoint.transform.position.x, SpawnPoint.transform.position.y, SpawnPoint.transform.position.z ),
+                SpawnPoint.transform.position,
                 SpawnPoint.transform.rotation );
             
         spawnedObj.GetComponent< Rigidbody >()

@@ -22,8 +22,8 @@ public class Health_Controller : MonoBehaviour {
     }
 
     public void SetMaxHealth( int health ) {
-        slider.maxValue = (float)health;
-        slider.value = (float)health;
+        slider.maxValue = health;
+        slider.value = health;
         currentHealth = health;
         // Gradient position 1 is the full-health colour.
         fill.color = gradient.Evaluate( 1f );

@@ -258,15 +258,9 @@ public class PlayerController : MonoBehaviour {
       // Centre sits half the collider height plus half the box height below the transform, just
       // under the feet if the pivot is centred.
       boxCenter = transform.position + Vector3.down * (colSize.y + boxSize.y) * .5f;
-      bool state;
       // Triggers are ignored, so trigger volumes never count as ground.
-      if ( Physics.OverlapBox( boxCenter, boxSize, transform.rotation, layerMask,
+      return Physics.OverlapBox( boxCenter, boxSize, transform.rotation, layerMask,
             QueryTriggerInteraction.Ignore
-            ).Length > 0 ) {
-          state = true;
-      } else {
-          state = false;
-      }
-      return state;
+            ).Length > 0;
   }
 }

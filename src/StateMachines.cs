@@ -29,9 +29,7 @@ public class StateMachines
     
     public void ExecuteStateUpdate()
     {
-        var runningState = currentlyRunningState;
-        
-        if (runningState != null)
+        if (currentlyRunningState != null)
         {
             currentlyRunningState.Execute();
         }
