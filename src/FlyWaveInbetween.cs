@@ -99,14 +99,14 @@ public class FlyWaveInbetween : IState
 
     public void FireBullets()
     {
-        Vector3 new2 = ownerGameObject.transform.eulerAngles;
+        Vector3 eulerAngles = ownerGameObject.transform.eulerAngles;
         
         // Rotates 500 degrees per second around y, independent of frame rate.
-        new2.y += 5f * (Time.deltaTime * 100);
+        eulerAngles.y += 5f * (Time.deltaTime * 100);
         
-        new2.x = Mathf.LerpAngle(new2.x, -18f, Time.deltaTime);
+        eulerAngles.x = Mathf.LerpAngle(eulerAngles.x, -18f, Time.deltaTime);
         
-        ownerGameObject.transform.eulerAngles = new2;
+        ownerGameObject.transform.eulerAngles = eulerAngles;
 
         if (Time.time > nextFire)
         {

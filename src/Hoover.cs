@@ -93,15 +93,15 @@ public class Hoover : MonoBehaviour {
                 if ( currentPullable != null && currentPullable != hitInfo.collider.gameObject ) {
                     // Renderer.material returns a per-object instance, so changing the outline
                     // affects only this object.
-                    Material renderer = currentPullable.GetComponent< Renderer >().material;
-                    renderer.SetFloat( "_OutlineWidth", 0.00f );
+                    Material previousMaterial = currentPullable.GetComponent< Renderer >().material;
+                    previousMaterial.SetFloat( "_OutlineWidth", 0.00f );
                     print( "OutlineWidth 0" );
 
                     DropObj();
                 }
                 currentPullable = hitInfo.collider.gameObject;
-                Material renderer2 = currentPullable.GetComponent< Renderer >().material;
-                renderer2.SetFloat( "_OutlineWidth", 1.07f );
+                Material currentMaterial = currentPullable.GetComponent< Renderer >().material;
+                currentMaterial.SetFloat( "_OutlineWidth", 1.07f );
                 if ( isHoovering ) {
                     // Gravity is only disabled once Mouse0 has already been held on an earlier
                     // frame.

@@ -30,14 +30,14 @@ public class MouseLook : MonoBehaviour {
 
     private void Update() {
         if ( axes == RotationAxes.MouseXAndY ) {
-            float temp = transform.localEulerAngles.y + Input.GetAxis( "Mouse X" ) * sensitivityX;
+            float rotationX = transform.localEulerAngles.y + Input.GetAxis( "Mouse X" ) * sensitivityX;
 
             rotationY += Input.GetAxis( "Mouse Y" ) * sensitivityY;
             rotationY = Mathf.Clamp( rotationY, minimumY, maximumY );
 
             // Negated because moving the mouse up should tilt the view up, which is a negative
             // rotation around x.
-            transform.localEulerAngles = new Vector3( -rotationY, temp, 0 );
+            transform.localEulerAngles = new Vector3( -rotationY, rotationX, 0 );
         } else if ( axes == RotationAxes.MouseX ) {
             transform.Rotate( 0, Input.GetAxis( "Mouse X" ) * sensitivityX, 0 );
         } else {

@@ -27,10 +27,10 @@ public class RockProjectile : ProjectileDamage
         {
             // Assumes a layer 12 collider has an attached Rigidbody; attachedRigidbody is null
             // otherwise.
-            Vector3 _awayFromExplosion = other.attachedRigidbody.transform.position - this.transform.position;
+            Vector3 awayFromRock = other.attachedRigidbody.transform.position - this.transform.position;
             // The away vector pushes the target away from the rock's position, plus an upward kick,
             // both scaled by knockbackForce.
-            other.attachedRigidbody.AddForce((_awayFromExplosion + this.transform.up) * knockbackForce, ForceMode.Impulse);
+            other.attachedRigidbody.AddForce((awayFromRock + this.transform.up) * knockbackForce, ForceMode.Impulse);
         }
     }
 }
