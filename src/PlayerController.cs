@@ -172,14 +172,11 @@ public class PlayerController : MonoBehaviour {
             timer += Time.deltaTime;
             speed = sprintSpeed;
         } else {
+            // Every call with false resets speed, which also overrides crouchSpeed.
             speed = walkSpeed;
             if ( timer > sprintDuration ) {
                 timer = sprintDuration;
             }
-        }
-        // Every call with false resets speed, which also overrides crouchSpeed.
-        if ( !isSprinting ) {
-            speed = walkSpeed;
         }
     }
 
